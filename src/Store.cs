@@ -21,7 +21,7 @@ public class Store : MonoBehaviour, IStoreListener, IStoreController
     private IStoreController controller;
     private IExtensionProvider extensions;
 
-    public ProductCollection products { get; }
+    public ProductCollection products { get { return controller != null ? controller.products : null; } }
 
     public bool IsInitialized { get; private set; }
 
