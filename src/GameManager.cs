@@ -534,7 +534,6 @@ internal class GameManager : MonoBehaviour {
 			Sound.PlayMusic("Main");
 
 			PlayerScore = 0;
-			PlayerDeaths = 0;
 
 			isPaused = false;
 
@@ -549,6 +548,7 @@ internal class GameManager : MonoBehaviour {
 			IsGameover = false;
 
 			SoftRestart ();
+			PlayerDeaths = 0;
 
 			Invoke("OpenLoader", 1.5f);
 		});
