@@ -235,7 +235,7 @@ public static class W1Level1
 		mika.jumpAnimation = mika.animator.clips[2];
 		mika.whatIsGround = 1 << LayerMask.NameToLayer("Ground");
 
-		GameObject legs = Make("legs", go.transform, new Vector3(0, -0.35f, 0), typeof(CircleCollider2D));
+		GameObject legs = Make("legs", go.transform, position + new Vector3(0, -0.35f, 0), typeof(CircleCollider2D));
 		legs.layer = go.layer;
 		legs.GetComponent<CircleCollider2D>().radius = 0.15f;
 		mika.legsColliders = new[] { legs.GetComponent<CircleCollider2D>() };
