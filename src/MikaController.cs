@@ -237,7 +237,7 @@ public class MikaController : BaseCharacter
 
         if (controlType == ControlTypes.RunAttack && GeekyInput.TapOnce() && hasBoomerang && transform.root.gameObject.activeInHierarchy)
         {
-            weaponPrefab.Spawn(new Vector3(transform.position.x + GetComponentInChildren<SpriteRenderer>().sprite.bounds.size.x / 2, transform.position.y, transform.position.z), Quaternion.identity);
+            boomerang = weaponPrefab.Spawn(new Vector3(transform.position.x + GetComponentInChildren<SpriteRenderer>().sprite.bounds.size.x / 2, transform.position.y, transform.position.z), Quaternion.identity);
             hasBoomerang = false;
             boomerangBodyPart.GetComponent<SpriteRenderer>().enabled = false;
         }

@@ -139,6 +139,19 @@ public class MikaTests
 	}
 
 	[Fact]
+	public void DeathInRunAttackTakesTheFlyingBoomerangBack()
+	{
+		MikaController mika = Level(Controls.RunAttack);
+		Tap();
+		WeaponBoomerang b = Object.FindObjectOfType<WeaponBoomerang>();
+		mika.Die();
+		Engine.Run(1.7f);
+		Tap();
+		Assert.True(b == null);
+		Assert.Single(Object.FindObjectsOfType<WeaponBoomerang>());
+	}
+
+	[Fact]
 	public void JumpHoldFillsTheBarAndReleaseJumps()
 	{
 		MikaController mika = Level(Controls.Jump);
