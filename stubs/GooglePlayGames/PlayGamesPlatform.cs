@@ -19,13 +19,11 @@ namespace GooglePlayGames
             user = new PlayGamesLocalUser(client);
         }
 
-        public static PlayGamesPlatform Instance { get; private set; }
-
         public static PlayGamesPlatform Activate()
         {
-            Instance = new PlayGamesPlatform(PlayGamesClientFactory.GetPlatformPlayGamesClient(PlayGamesClientConfiguration.DefaultConfiguration));
-            Social.Active = Instance;
-            return Instance;
+            var platform = new PlayGamesPlatform(PlayGamesClientFactory.GetPlatformPlayGamesClient(PlayGamesClientConfiguration.DefaultConfiguration));
+            Social.Active = platform;
+            return platform;
         }
 
         public ILocalUser localUser

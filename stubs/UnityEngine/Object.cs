@@ -177,11 +177,6 @@ namespace UnityEngine
             return list;
         }
 
-        public bool CompareTag(string tag)
-        {
-            return this.tag == tag;
-        }
-
         public T AddComponent<T>() where T : Component
         {
             return (T)AddComponent(typeof(T));
@@ -334,8 +329,8 @@ namespace UnityEngine
                 if (isEnabled == value)
                     return;
                 isEnabled = value;
-                if (awoken && go.activeInHierarchy)
-                    Engine.Send(this, value ? "OnEnable" : "OnDisable");
+                if (value && awoken && go.activeInHierarchy)
+                    Engine.Send(this, "OnEnable");
             }
         }
 
@@ -374,7 +369,7 @@ namespace UnityEngine
         }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         [NonSerialized] internal List<Transform> children = new List<Transform>();
         [NonSerialized] Transform parentTransform;
@@ -392,11 +387,6 @@ namespace UnityEngine
         public Transform root
         {
             get { return parentTransform == null ? this : parentTransform.root; }
-        }
-
-        public int childCount
-        {
-            get { return children.Count; }
         }
 
         public Vector3 position
@@ -453,11 +443,6 @@ namespace UnityEngine
         public void Rotate(Vector3 eulers)
         {
             localRotation = localRotation * Quaternion.Euler(eulers);
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return children.ToArray().GetEnumerator();
         }
     }
 

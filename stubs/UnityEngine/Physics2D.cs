@@ -119,17 +119,11 @@ namespace UnityEngine
         {
             get { return collider.attachedRigidbody ? collider.attachedRigidbody.gameObject : collider.gameObject; }
         }
-
-        public Transform transform
-        {
-            get { return gameObject.transform; }
-        }
     }
 
     public struct RaycastHit2D
     {
         public Collider2D collider { get; internal set; }
-        public Vector2 point { get; internal set; }
         public float distance { get; internal set; }
 
         public Transform transform
@@ -201,8 +195,7 @@ namespace UnityEngine
             {
                 if (Overlap(min, max, c.bounds, Touch))
                 {
-                    Vector2 point = c.bounds.center;
-                    hits.Add(new RaycastHit2D { collider = c, point = point, distance = (point - origin).magnitude });
+                    hits.Add(new RaycastHit2D { collider = c, distance = ((Vector2)c.bounds.center - origin).magnitude });
                 }
             }
             hits.Sort((a, b) => a.distance.CompareTo(b.distance));
@@ -235,7 +228,7 @@ namespace UnityEngine
                 }
                 float dist = t0 * d.magnitude;
                 if (hit && (!best || dist < best.distance))
-                    best = new RaycastHit2D { collider = c, point = start + d * t0, distance = dist };
+                    best = new RaycastHit2D { collider = c, distance = dist };
             }
             return best;
         }

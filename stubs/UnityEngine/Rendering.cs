@@ -306,26 +306,14 @@ namespace UnityEngine.Video
 
         public VideoClip clip;
         public bool playOnAwake = true;
-        public bool isLooping;
         [NonSerialized] bool playing;
         [NonSerialized] double time;
 
         public event EventHandler loopPointReached;
 
-        public bool isPlaying
-        {
-            get { return playing; }
-        }
-
         public void Play()
         {
             playing = true;
-        }
-
-        public void Stop()
-        {
-            playing = false;
-            time = 0;
         }
 
         void Start()
@@ -341,8 +329,7 @@ namespace UnityEngine.Video
             time += Time.unscaledDeltaTime;
             if (time < clip.length)
                 return;
-            time = 0;
-            playing = isLooping;
+            playing = false;
             loopPointReached?.Invoke(this);
         }
     }

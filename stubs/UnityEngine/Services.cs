@@ -153,14 +153,10 @@ namespace UnityEngine.Purchasing
     public class ProductDefinition
     {
         public string id { get; }
-        public string storeSpecificId { get; }
-        public ProductType type { get; }
 
-        public ProductDefinition(string id, string storeSpecificId, ProductType type)
+        public ProductDefinition(string id)
         {
             this.id = id;
-            this.storeSpecificId = storeSpecificId;
-            this.type = type;
         }
     }
 
@@ -244,8 +240,7 @@ namespace UnityEngine.Purchasing
 
         public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs)
         {
-            string storeId;
-            products.Add(new ProductDefinition(id, storeIDs.ids.TryGetValue(GooglePlay.Name, out storeId) ? storeId : id, type));
+            products.Add(new ProductDefinition(id));
             return this;
         }
     }
