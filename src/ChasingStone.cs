@@ -20,10 +20,8 @@ public class ChasingStone : BaseCharacter
 	{
 		if (canMove)
 		{
-			// Acceleration is added in either direction. With speed 1.5 and acceleration 1.5, the
-			// force is 3 to the right but 0 to the left.
 			var finalSpeed = isMovingRight ? speed : -speed;
-			finalSpeed += speedAcceleration;
+			finalSpeed += isMovingRight ? speedAcceleration : -speedAcceleration;
 			rb2d.AddForce(Vector2.right * finalSpeed);
 		}
 	}

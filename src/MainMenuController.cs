@@ -77,6 +77,8 @@ public class MainMenuController : Singleton<MainMenuController> {
 					
 					GameManager.Instance.IsPaused = true;
 				});
+
+				coPlay = null;
 			};
 
 			SceneManager.activeSceneChanged += onChange;

@@ -364,11 +364,15 @@ public class EnemyTests : System.IDisposable
 		Pass(s, true);
 	}
 
+	static ChasingStone left;
+
 	static ChasingStone Stone(string level)
 	{
 		ChasingStone s = null;
 		Level(() =>
 		{
+			left = Make("Left", null, V(30, 0), typeof(Rigidbody2D), typeof(CircleCollider2D), typeof(ChasingStone)).GetComponent<ChasingStone>();
+			Engine.Set(left, "isMovingRight", false);
 			s = Make("Stone", null, V(-8, 0), typeof(Rigidbody2D), typeof(CircleCollider2D), typeof(AudioSource), typeof(ChasingStone)).GetComponent<ChasingStone>();
 			s.GetComponent<AudioSource>().clip = Sound("stone-roll");
 			s.shake = cam.GetComponent<CameraShake>();
@@ -382,6 +386,7 @@ public class EnemyTests : System.IDisposable
 	public void ChasingStoneRollsStopsAtThePlatformAndGoesBackOnRestart()
 	{
 		ChasingStone s = Stone("W4Level3");
+		Assert.Equal(-s.GetComponent<Rigidbody2D>().velocity.x, left.GetComponent<Rigidbody2D>().velocity.x, 3);
 		Until(() => Heard("stone-big-hit") > 0);
 		Engine.Step();
 		Assert.NotEqual(-10f, cam.transform.position.z);

@@ -255,6 +255,12 @@ public class FlowTests
 		Assert.True(gm.IsGameStarted && gm.IsPaused && Canvas.goPause.activeSelf && Canvas.UIScore.gameObject.activeSelf);
 		Assert.Equal(("7", "7", 0f), (Canvas.UIScore.text, Canvas.txtPauseScore.text, Time.timeScale));
 		Assert.False(Canvas.mainMenuController.content.activeSelf);
+		Program.Click("btnMenuPause");
+		Program.Click("btnPauseConfirmYes");
+		Engine.Run(6);
+		Program.Click("btnPlay");
+		Engine.Run(8);
+		Assert.True(Scene() == "W1Level1" && gm.IsGameStarted && !gm.IsPaused);
 		Assert.Empty(Engine.Errors);
 	}
 
