@@ -255,6 +255,7 @@ public static class W1Level1
 		weapon.AddComponent<Rigidbody2D>();
 		weapon.GetComponent<Rigidbody2D>().gravityScale = 0;
 		weapon.GetComponent<Rigidbody2D>().mass = 0.02f;
+		weapon.GetComponent<Rigidbody2D>().drag = 1;
 		weapon.AddComponent<CircleCollider2D>().isTrigger = true;
 		weapon.GetComponent<CircleCollider2D>().radius = 0.04f;
 		weapon.AddComponent<SpriteRenderer>();

@@ -303,22 +303,24 @@ public class EnemyTests : System.IDisposable
 		Level(() =>
 		{
 			s = Put<Spider>("Spider", 3, 2, true);
-			GameObject body = Make("body", s.gameObject.transform, typeof(Rigidbody2D), typeof(LineRenderer), typeof(SpringJoint2D));
-			body.GetComponent<Rigidbody2D>().isKinematic = true;
+			GameObject body = Make("body", s.gameObject.transform, typeof(Rigidbody2D), typeof(LineRenderer), typeof(SpringJoint2D), typeof(BoxCollider2D));
+			body.tag = "Enemy";
+			body.GetComponent<BoxCollider2D>().isTrigger = true;
 			(web = body.GetComponent<SpringJoint2D>()).distance = 0.5f;
 			Make("leg", body.transform);
 			s.spiderBodyTrans = body.transform;
-			s.triggerPoint = Pt(5, 0);
+			s.triggerPoint = Pt(3, 0);
 			s.autoHide = true;
 		});
 		Engine.Run(0.5f);
-		Assert.Equal(0.5f, web.distance);
-		Go(5);
-		Engine.Run(0.3f);
-		Assert.Equal(3.75f, web.distance);
+		Assert.Equal(1.5f, web.transform.position.y, 3);
+		Go(3);
+		Until(() => mika.IsDead);
+		Assert.True(web.transform.position.y < 1);
 		Assert.Equal(1, Heard("spider"));
-		Engine.Run(2);
-		Assert.Equal(0.5f, web.distance);
+		Engine.Run(0.8f);
+		Assert.Equal(1.5f, web.transform.position.y, 3);
+		Engine.Run(1);
 		Hit(V(3, 2));
 		Engine.Run(1);
 		Assert.False(s);
@@ -456,7 +458,7 @@ public class EnemyTests : System.IDisposable
 		Engine.Run(0.5f);
 		Assert.True(lava.transform.position.y > -3);
 		Until(() => mika.IsDead);
-		Assert.True(mika.IsDead);
+		Assert.Equal((true, 1), (mika.IsDead, Heard("mika-death-drums")));
 		Assert.Equal(-3f, lava.transform.position.y);
 	}
 

@@ -83,7 +83,7 @@ public class MikaTests
 		Assert.NotEqual(spin, b.transform.rotation.z);
 		Engine.Run(1.5f);
 		Assert.True(X(b) < 4);
-		Engine.Run(10);
+		Engine.Run(1);
 		Assert.True(b == null);
 		Assert.True(mika.boomerangBodyPart.GetComponent<SpriteRenderer>().enabled);
 		Tap();

@@ -43,7 +43,7 @@ public class SceneryTests
 	{
 		GameObject p = Box("Float", 0, -1, 2, 1, false, typeof(SpringJoint2D), typeof(FloatingPlatform));
 		p.GetComponent<Rigidbody2D>().isKinematic = true;
-		Engine.Set(p.GetComponent<FloatingPlatform>(), "diveValue", -0.5f);
+		Engine.Set(p.GetComponent<FloatingPlatform>(), "diveValue", 0.5f);
 		return p.GetComponent<SpringJoint2D>();
 	}
 
@@ -54,11 +54,11 @@ public class SceneryTests
 		Level(Vector3.zero, () => spring = Float());
 		Engine.Run(2.9f);
 		Assert.Equal(1, Count("[sound] water-splash-"));
-		Assert.Equal(0f, spring.anchor.y);
+		Assert.Equal(-1f, spring.transform.position.y);
 		Engine.Run(0.7f);
-		Assert.InRange(spring.anchor.y, -0.5f, -0.4f);
+		Assert.InRange(spring.transform.position.y, -1.5f, -1.4f);
 		Engine.Run(5.5f);
-		Assert.InRange(spring.anchor.y, -0.1f, 0f);
+		Assert.InRange(spring.transform.position.y, -1.1f, -1f);
 		Assert.Empty(Engine.Errors);
 	}
 

@@ -231,11 +231,12 @@ namespace UnityEngine
             return list.ToArray();
         }
 
+        /// <summary>As Unity's: only components on active objects.</summary>
         public T GetComponentInParent<T>()
         {
             for (Transform t = transform; t != null; t = t.parent)
             {
-                Component c = t.gameObject.GetComponent(typeof(T));
+                Component c = t.gameObject.activeInHierarchy ? t.gameObject.GetComponent(typeof(T)) : null;
                 if (c)
                     return (T)(object)c;
             }

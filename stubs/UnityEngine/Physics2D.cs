@@ -13,6 +13,7 @@ namespace UnityEngine
         public float angularVelocity;
         public float gravityScale = 1;
         public float mass = 1;
+        public float drag;
         public bool isKinematic;
         public bool freezeRotation;
         [NonSerialized] Vector2 force;
@@ -39,7 +40,10 @@ namespace UnityEngine
         internal void Step(float dt)
         {
             if (Dynamic)
+            {
                 velocity += (Physics2D.gravity * gravityScale + force / mass) * dt;
+                velocity *= 1 / (1 + dt * drag);
+            }
             force = Vector2.zero;
             transform.position += (Vector3)(velocity * dt);
             if (!freezeRotation && angularVelocity != 0)
@@ -104,11 +108,42 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Keeps its values; the joint itself is not simulated.</summary>
+    /// <summary>Plain: keeps its body's anchor point within distance of the point where that anchor
+    /// point was when the joint first ran; no spring.</summary>
     public class SpringJoint2D : Behaviour
     {
         public float distance;
         public Vector2 anchor;
+        [NonSerialized] bool connected;
+        [NonSerialized] Vector2 connectedAnchor;
+
+        Vector2 Point
+        {
+            get { return (Vector2)transform.position + anchor; }
+        }
+
+        /// <summary>Before the bodies move: the first run fixes the connected anchor.</summary>
+        internal void Connect()
+        {
+            if (!connected)
+                connectedAnchor = Point;
+            connected = true;
+        }
+
+        /// <summary>After the bodies move: the body back within distance, without its velocity away.</summary>
+        internal void Hold()
+        {
+            Rigidbody2D body = GetComponent<Rigidbody2D>();
+            Vector2 away = Point - connectedAnchor;
+            float length = away.magnitude;
+            if (!body || length <= distance)
+                return;
+            Vector2 direction = away / length;
+            body.transform.position += (Vector3)(direction * (distance - length));
+            float outward = direction.x * body.velocity.x + direction.y * body.velocity.y;
+            if (outward > 0)
+                body.velocity -= direction * outward;
+        }
     }
 
     public class Collision2D
@@ -286,12 +321,18 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>One fixed step: bodies move, dynamic bodies are pushed out of solid ground, and
-        /// pairs that begin or stop to overlap get their messages.</summary>
+        /// <summary>One fixed step: bodies move, joints hold them, dynamic bodies are pushed out of
+        /// solid ground, and pairs that begin or stop to overlap get their messages.</summary>
         internal static void Simulate(float dt)
         {
+            var joints = new List<Component>(Engine.LiveComponents(typeof(SpringJoint2D)));
+            joints.RemoveAll(c => !((SpringJoint2D)c).enabled);
+            foreach (SpringJoint2D joint in joints)
+                joint.Connect();
             foreach (Component c in Engine.LiveComponents(typeof(Rigidbody2D)))
                 ((Rigidbody2D)c).Step(dt);
+            foreach (SpringJoint2D joint in joints)
+                joint.Hold();
 
             List<Collider2D> all = Colliders(-1);
             var bodies = new Rigidbody2D[all.Count];
