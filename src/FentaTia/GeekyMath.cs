@@ -22,7 +22,6 @@ namespace FentaTia.GeekyMath
 		{
 			public enum LerpType
 			{
-				Linear,
 				Smoothstep
 			}
 
@@ -46,10 +45,7 @@ namespace FentaTia.GeekyMath
 
 			public static float ModifiedLerpTime(float t, LerpType type)
 			{
-				if (type == LerpType.Smoothstep)
-					return t * t * (3f - 2f * t);
-
-				return t;
+				return t * t * (3f - 2f * t);
 			}
 		}
 	}

@@ -57,12 +57,9 @@ namespace GooglePlayGames.OurUtils
 {
     public static class Logger
     {
-        public static bool DebugLogEnabled;
-
         public static void d(string msg)
         {
-            if (DebugLogEnabled)
-                Debug.Log("[games] " + msg);
+            Engine.Print("[games] " + msg);
         }
     }
 }

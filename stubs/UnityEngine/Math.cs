@@ -135,12 +135,6 @@ namespace UnityEngine
 
         public static Quaternion identity { get { return new Quaternion(0, 0, 0, 1); } }
 
-        /// <summary>The rotation about z, in degrees (a 2D game turns about z only).</summary>
-        public float zAngle
-        {
-            get { return (float)(2 * Math.Atan2(z, w) * Mathf.Rad2Deg); }
-        }
-
         /// <summary>Rotates z, then x, then y degrees, as Unity does.</summary>
         public static Quaternion Euler(Vector3 euler)
         {
@@ -177,7 +171,6 @@ namespace UnityEngine
     public static class Mathf
     {
         public const float Deg2Rad = (float)(Math.PI / 180);
-        public const float Rad2Deg = (float)(180 / Math.PI);
 
         public static float Abs(float f) { return Math.Abs(f); }
         public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }

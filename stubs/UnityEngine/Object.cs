@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): the object model (Object, GameObject, Component,
 // Behaviour, MonoBehaviour, Transform, RectTransform). It is not Unity's code; it does what the
-// game's scripts need of the engine, plainly, as shared/design.md describes.
+// game's scripts need of the engine, plainly.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine's 2D physics (UnityEngine): plain bodies, box bounds, contacts and
-// queries, as shared/design.md describes. It is not Unity's code and no physics engine.
+// Stand-in for the Unity engine's 2D physics (UnityEngine): plain bodies, box bounds, a joint,
+// contacts and queries. It is not Unity's code and no physics engine.
 using System;
 using System.Collections.Generic;
 
@@ -20,7 +20,6 @@ namespace UnityEngine
 
         public float rotation
         {
-            get { return transform.rotation.zAngle; }
             set { transform.rotation = Quaternion.Euler(0, 0, value); }
         }
 
@@ -46,8 +45,6 @@ namespace UnityEngine
             }
             force = Vector2.zero;
             transform.position += (Vector3)(velocity * dt);
-            if (!freezeRotation && angularVelocity != 0)
-                rotation += angularVelocity * dt;
         }
     }
 
@@ -94,18 +91,6 @@ namespace UnityEngine
 
     public class PolygonCollider2D : Collider2D
     {
-        public Vector2[] points = new Vector2[0];
-
-        internal override Vector2 Extents
-        {
-            get
-            {
-                Vector2 e = Vector2.zero;
-                foreach (Vector2 p in points)
-                    e = new Vector2(Math.Max(e.x, Math.Abs(p.x)), Math.Max(e.y, Math.Abs(p.y)));
-                return e;
-            }
-        }
     }
 
     /// <summary>Plain: keeps its body's anchor point within distance of the point where that anchor

@@ -68,11 +68,6 @@ namespace UnityEngine
         {
             floats[name] = value;
         }
-
-        public float GetFloat(string name)
-        {
-            return floats.TryGetValue(name, out float v) ? v : 0;
-        }
     }
 
     public class Sprite : Object
@@ -133,7 +128,7 @@ namespace UnityEngine
 
     public class LineRenderer : Renderer
     {
-        public Vector3[] positions = new Vector3[2];
+        Vector3[] positions = new Vector3[2];
 
         public void SetPosition(int index, Vector3 position)
         {
@@ -305,7 +300,6 @@ namespace UnityEngine.Video
         public delegate void EventHandler(VideoPlayer source);
 
         public VideoClip clip;
-        public bool playOnAwake = true;
         [NonSerialized] bool playing;
         [NonSerialized] double time;
 
@@ -318,8 +312,7 @@ namespace UnityEngine.Video
 
         void Start()
         {
-            if (playOnAwake)
-                Play();
+            Play();
         }
 
         void Update()

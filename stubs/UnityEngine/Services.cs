@@ -207,12 +207,7 @@ namespace UnityEngine.Purchasing
     public interface IStoreController
     {
         ProductCollection products { get; }
-        void InitiatePurchase(Product product, string payload);
-        void InitiatePurchase(string productId, string payload);
         void InitiatePurchase(Product product);
-        void InitiatePurchase(string productId);
-        void FetchAdditionalProducts(HashSet<ProductDefinition> products, Action successCallback, Action<InitializationFailureReason> failCallback);
-        void ConfirmPendingPurchase(Product product);
     }
 
     public interface IStoreExtension
@@ -268,34 +263,10 @@ namespace UnityEngine.Purchasing
             products = new ProductCollection(builder.products.ConvertAll(d => new Product(d)).ToArray());
         }
 
-        public void InitiatePurchase(Product product, string payload)
+        public void InitiatePurchase(Product product)
         {
             Engine.Print("[store] purchase of " + product.definition.id + " declined");
             listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
-        }
-
-        public void InitiatePurchase(string productId, string payload)
-        {
-            InitiatePurchase(Array.Find(products.all, p => p.definition.id == productId), payload);
-        }
-
-        public void InitiatePurchase(Product product)
-        {
-            InitiatePurchase(product, string.Empty);
-        }
-
-        public void InitiatePurchase(string productId)
-        {
-            InitiatePurchase(productId, string.Empty);
-        }
-
-        public void FetchAdditionalProducts(HashSet<ProductDefinition> additional, Action successCallback, Action<InitializationFailureReason> failCallback)
-        {
-            failCallback(InitializationFailureReason.NoProductsAvailable);
-        }
-
-        public void ConfirmPendingPurchase(Product product)
-        {
         }
 
         public T GetExtension<T>() where T : IStoreExtension

@@ -20,11 +20,6 @@ namespace UnityEngine.Events
             calls.Add(call);
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            calls.Remove(call);
-        }
-
         public void Invoke()
         {
             foreach (UnityAction call in calls.ToArray())
@@ -41,11 +36,6 @@ namespace UnityEngine.Events
             calls.Add(call);
         }
 
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            calls.Remove(call);
-        }
-
         public void Invoke(T0 arg0)
         {
             foreach (UnityAction<T0> call in calls.ToArray())
@@ -60,7 +50,7 @@ namespace UnityEngine.EventSystems
     {
         static Selectable pressed;
 
-        /// <summary>A press and release on the same active, interactable Button or Toggle clicks it.</summary>
+        /// <summary>A press and release on the same active Button or Toggle clicks it.</summary>
         internal static void Process()
         {
             if (Input.down)
@@ -82,7 +72,7 @@ namespace UnityEngine.EventSystems
             if (hits.Count == 0)
                 return null;
             var s = hits[0].gameObject.GetComponentInParent<Selectable>();
-            return s && s.isActiveAndEnabled && s.interactable ? s : null;
+            return s && s.isActiveAndEnabled ? s : null;
         }
     }
 
@@ -135,13 +125,9 @@ namespace UnityEngine.UI
 
     public class Selectable : Behaviour
     {
-        public bool interactable = true;
-        public Image targetImage;
-
         public Image image
         {
-            get { return targetImage ? targetImage : GetComponent<Image>(); }
-            set { targetImage = value; }
+            get { return GetComponent<Image>(); }
         }
 
         internal virtual void Click()
