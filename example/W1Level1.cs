@@ -127,6 +127,7 @@ public static class W1Level1
 		Image logo = title.GetComponent<Image>();
 		logo.fillAmount = 0;
 		logo.raycastTarget = false;
+		title.GetComponent<TitleScreen>().fadeInDuration = 4f / 3;
 		title.GetComponent<TitleScreen>().delay = 0.5f;
 		title.GetComponent<TitleScreen>().fadeOutDuration = 0.5f;
 		gm.loader = loader;

@@ -59,6 +59,7 @@ public abstract class BaseCharacter : MonoBehaviour, IKillable
 	{
 		BasePosition = basePos;
 		BaseRotation = baseRot;
+		transform.position = basePos;
 		transform.rotation = baseRot;
 		if (rb2d)
 		{

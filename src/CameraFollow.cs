@@ -67,12 +67,16 @@ public class CameraFollow : MonoBehaviour
         Update();
     }
 
+    void OnDestroy()
+    {
+        GameManager.OnLevelRestart -= OnRestart;
+    }
+
     private void OnRestart()
     {
         enabled = true;
 
-        // Unity's overloaded comparison is false once this component is destroyed but still
-        // subscribed to the static event.
+        // Unity's overloaded comparison is false once this component is destroyed.
         if (this != null)
         {
             // Restart keeps the zero damping from death for 0.1 s, then restores the original
@@ -195,7 +199,7 @@ public class CameraFollow : MonoBehaviour
 
             // x and z are read live each step, so horizontal following continues during the
             // vertical move.
-            transform.position = Vector3.Lerp(startPos, new Vector3(transform.position.x, 1.86f, transform.position.z), time);
+            transform.position = Vector3.Lerp(startPos, new Vector3(transform.position.x, position, transform.position.z), time);
 
             t += Time.deltaTime;
 

@@ -14,6 +14,7 @@ public class CameraShake : MonoBehaviour
 	/// </summary>
 	static Coroutine coShake;
 	Camera cam;
+	Vector3 origPos;
 
 	void Start ()
     {
@@ -33,6 +34,7 @@ public class CameraShake : MonoBehaviour
         if (coShake != null)
         {
             StopCoroutine(coShake);
+            cam.transform.localPosition = origPos;
         }
 
         coShake = StartCoroutine(CR_Shake(duration, amplitude, decreaseFactor));
@@ -45,7 +47,7 @@ public class CameraShake : MonoBehaviour
         Transform cTrans = cam.transform;
 
         // Offsets are applied around the local position at start and restored at the end.
-        Vector3 origPos = cTrans.localPosition;
+        origPos = cTrans.localPosition;
 
         while (cTrans && t < duration)
         {
@@ -60,6 +62,7 @@ public class CameraShake : MonoBehaviour
         }
 
         cTrans.localPosition = origPos;
+        coShake = null;
 
         yield return null;
     }

@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 
 public class DeathEffect : MonoBehaviour
@@ -6,12 +7,13 @@ public class DeathEffect : MonoBehaviour
 	public Animator animator;
 
 	// Use this for initialization
-	void Awake()
+	IEnumerator Start()
 	{
 		if(animator != null)
 		{
-			// Lives for the length of the clip now on layer 0, which requires a clip to be
-			// playing.
+			// Waits a frame, so the animator has evaluated and a clip is playing on layer 0; the
+			// effect lives for that clip's length.
+			yield return null;
 			Destroy(this.gameObject, animator.GetCurrentAnimatorClipInfo(0)[0].clip.length);
 		}
 	}

@@ -20,6 +20,7 @@ public class FloatingPlatform : MonoBehaviour {
 	void Awake ()
 	{
 		springJoint2d = GetComponent<SpringJoint2D>();
+		baseDiveValue = springJoint2d.anchor.y;
 	}
 
 	void OnCollisionEnter2D (Collision2D collision)

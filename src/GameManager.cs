@@ -162,8 +162,6 @@ internal class GameManager : MonoBehaviour {
 			PlayerPrefs.DeleteAll ();
 		}
 
-		GameLaunches += 1;
-
 		if (Instance == null) {
 			Instance = this;
 			DontDestroyOnLoad (gameObject);
@@ -172,6 +170,8 @@ internal class GameManager : MonoBehaviour {
 			return;
 		}
 
+		GameLaunches += 1;
+
 		InitSocial ();
 
 		AudioListener.volume = Application.isEditor ? .2f : 1f;
@@ -179,7 +179,7 @@ internal class GameManager : MonoBehaviour {
 		if (store && store.products != null && gameCanv.mainMenuController) {
 			Store.OnStoreInitialized = delegate {
 				if(store.products.all[0].hasReceipt)
-					Destroy(gameCanv.mainMenuController.btnNoAds);
+					Destroy(gameCanv.mainMenuController.btnNoAds.gameObject);
 			};
 		}
 
@@ -319,7 +319,7 @@ internal class GameManager : MonoBehaviour {
 		isPaused = true;
 
 		if(Time.timeScale != 0f)
-			StartCoroutine(CR_TimeScaler(0f, .5f));
+			coTimeScaler = StartCoroutine(CR_TimeScaler(0f, .5f));
 
 		gameCanv.goPause.SetActive (true);
 		gameCanv.txtPauseScore.text = PlayerScore.ToString ();
@@ -328,7 +328,7 @@ internal class GameManager : MonoBehaviour {
 
 	void UnPause ()
 	{
-		StartCoroutine(CR_TimeScaler(1f, .5f));
+		coTimeScaler = StartCoroutine(CR_TimeScaler(1f, .5f));
 
 		gameCanv.goPause.SetActive (false);
 	}
@@ -445,11 +445,12 @@ internal class GameManager : MonoBehaviour {
 
 			lastWorldCode = worldCode;
 
+			string musicName = worldCode;
 			if (worldCode == "W1")
-				worldCode = "Main";
+				musicName = "Main";
 			
 			if (GameLaunches > 1)
-				Sound.PlayMusic (worldCode, true, volume);
+				Sound.PlayMusic (musicName, true, volume);
 		}
 
 		if (current == "W5Level9") {

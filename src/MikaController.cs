@@ -90,6 +90,11 @@ public class MikaController : BaseCharacter
         Otaktay.OnDie += OnOtaktayDie;
     }
 
+    void OnDestroy()
+    {
+        Otaktay.OnDie -= OnOtaktayDie;
+    }
+
     void OnOtaktayDie()
     {
         IsKillable = false;
@@ -305,7 +310,7 @@ public class MikaController : BaseCharacter
             if (IsGrounded)
             {
                 if (GeekyInput.TapHold())
-                    JumpBar.size += Time.fixedDeltaTime * 4;
+                    JumpBar.size += Time.deltaTime * 4;
 
                 if (GeekyInput.TapReleased())
                 {
@@ -524,7 +529,8 @@ public class MikaController : BaseCharacter
         runSpeed = runSpeedBase;
         isoRunDirection = baseIsoRunDirection;
         InitializeControlType();
-        JumpBar.size = 0;
+        if (JumpBar)
+            JumpBar.size = 0;
         if (transform.parent != null)
             transform.parent = null;
 

@@ -50,6 +50,7 @@ public class Otaktay : MonoBehaviour
 
     void Start()
     {
+        if (GameManager.Instance != null) mika = GameManager.Instance.mika;
         if (!SceneManager.GetActiveScene().name.Contains("W1"))
         {
             hpBar = GameManager.Instance.gameCanv.bossHP; hpBar.gameObject.SetActive(true);
@@ -95,6 +96,7 @@ public class Otaktay : MonoBehaviour
 
             animator.SetTrigger("cast");
             Shield(true, 1.5f);
+            yield return null;
             float animLen = animator.GetCurrentAnimatorClipInfo(0)[0].clip.length;
             yield return new WaitForSeconds(animLen / 2);
             ExtendCollider(true);

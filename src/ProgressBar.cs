@@ -21,6 +21,6 @@ public class ProgressBar : MonoBehaviour
     public void SetPercent(int percent)
     {
         // With fillSize 200 and 30%, offsetMax.x becomes -140.
-        fill.offsetMax = new Vector2(-GetValueFromPercent(100 - percent), fill.offsetMin.y);
+        fill.offsetMax = new Vector2(-GetValueFromPercent(100 - percent), fill.offsetMax.y);
     }
 }

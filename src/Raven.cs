@@ -84,7 +84,7 @@ public class Raven : MonoBehaviour
 			// A flipped raven also flies mirrored, because x is scaled by localScale.x.
 			p.x *= transform.localScale.x;
 			transform.position += p;
-			t += Time.fixedDeltaTime;
+			t += Time.deltaTime;
 			yield return new WaitForEndOfFrame();
 		}
 

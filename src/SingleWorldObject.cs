@@ -11,6 +11,11 @@ public class SingleWorldObject : MonoBehaviour
         SceneManager.activeSceneChanged += OnSceneChanged;
     }
 
+    void OnDestroy()
+    {
+        SceneManager.activeSceneChanged -= OnSceneChanged;
+    }
+
     void OnSceneChanged(Scene sceneOld, Scene sceneNew)
     {
         if (!sceneNew.name.Substring(0, 2).Equals(currentWorld) && this && gameObject)

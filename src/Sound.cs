@@ -74,7 +74,7 @@ public class Sound : MonoBehaviour
                 if (coFade != null)
                     instance.StopCoroutine(coFade);
 
-                coFade = instance.StartCoroutine(CR_Fade(instance.sourceMusic, 1, 2));
+                coFade = instance.StartCoroutine(CR_Fade(instance.sourceMusic, maxVolume, 2));
             }
             else
                 instance.sourceMusic.volume = maxVolume;

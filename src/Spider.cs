@@ -73,7 +73,9 @@ public class Spider : BaseCharacter
     {
         base.RestartToBasePos();
         isVisible = false;
-        springJoint2d.distance = 0;
+        StopAllCoroutines();
+        CancelInvoke("Hide");
+        springJoint2d.distance = baseDistance;
         triggerPoint = baseTriggerPoint;
     }
 

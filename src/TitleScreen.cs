@@ -23,8 +23,9 @@ public class TitleScreen : MonoBehaviour
 		if (audioSplash)
 			AudioSource.PlayClipAtPoint (audioSplash, transform.position, 100f);
 
+		float start = Time.time;
 		while (image.fillAmount < 1f) {
-			image.fillAmount = Mathf.Lerp (0f, 1f, Time.time * .75f);
+			image.fillAmount = Mathf.Lerp (0f, 1f, (Time.time - start) / fadeInDuration);
 
 			yield return null;
 		}

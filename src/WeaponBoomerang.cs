@@ -61,6 +61,10 @@ public class WeaponBoomerang : MonoBehaviour
 
     void ReturnBoomerang(float travelTime)
     {
+        // A hit after the return has started starts no second one.
+        if (canBeAbsorbed)
+            return;
+
         // Set before returning, so touching the player destroys the boomerang only on its way
         // back.
         canBeAbsorbed = true;
@@ -91,7 +95,7 @@ public class WeaponBoomerang : MonoBehaviour
             // Lerps from the current position with a growing fraction, so it eases in and ends
             // close to the player.
             trans.position = Vector3.Lerp(trans.position, mikaTrans.position, nt);
-            t += Time.fixedDeltaTime;
+            t += Time.deltaTime;
             yield return null;
         }
     }

@@ -237,6 +237,8 @@ public class EnemyTests : System.IDisposable
 		GameManager.Instance.SoftRestart();
 		Assert.False(box.enabled);
 		Assert.Equal(0f, sr[0].color.a);
+		g.RestartToBasePos(V(1, 2), Quaternion.identity);
+		Assert.Equal(V(1, 2), g.transform.position);
 	}
 
 	static Skeleton Skel(float x, Transform trigger)
@@ -321,6 +323,16 @@ public class EnemyTests : System.IDisposable
 		Engine.Run(0.8f);
 		Assert.Equal(1.5f, web.transform.position.y, 3);
 		Engine.Run(1);
+		Go(3);
+		Engine.Run(0.1f);
+		Go(0);
+		GameManager.Instance.SoftRestart();
+		Engine.Run(1.5f);
+		Assert.Equal(1.5f, web.transform.position.y, 3);
+		Go(3);
+		Until(() => mika.IsDead);
+		Assert.Equal(3, Heard("spider"));
+		Engine.Run(3);
 		Hit(V(3, 2));
 		Engine.Run(1);
 		Assert.False(s);
@@ -518,10 +530,11 @@ public class EnemyTests : System.IDisposable
 		LavaPiece[] pieces = Object.FindObjectsOfType<LavaPiece>();
 		Assert.Equal(3, pieces.Length);
 		Assert.Equal(V(0, -1.15f), pieces[2].gameObject.transform.position);
+		Bar.fill.offsetMin = new Vector2(0, 4);
 		Hit(o.transform.position);
 		Engine.Run(0.1f);
 		Assert.Equal(90, o.HP);
-		Assert.Equal(-40f, Bar.fill.offsetMax.x);
+		Assert.Equal(new Vector2(-40, 0), Bar.fill.offsetMax);
 	}
 
 	[Fact]

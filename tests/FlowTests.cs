@@ -76,6 +76,11 @@ public class FlowTests
 		Game.Launch(3, 0.1f);
 		Assert.True(Canvas.mainMenuController.gameObject.activeSelf && Game.Printed("[sound] Main"));
 		Assert.False(Object.FindObjectOfType<UnityEngine.Video.VideoPlayer>());
+		Sound.StopMusic(true, 1);
+		Engine.Run(1.5f);
+		Game.Level("W4Level1", () => { });
+		Engine.Run(2.5f);
+		Assert.Equal(0.4f, Sound.instance.sourceMusic.volume);
 		Assert.Empty(Engine.Errors);
 	}
 

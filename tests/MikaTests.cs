@@ -149,6 +149,7 @@ public class MikaTests
 		Tap();
 		Assert.True(b == null);
 		Assert.Single(Object.FindObjectsOfType<WeaponBoomerang>());
+		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]

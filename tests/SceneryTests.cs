@@ -256,9 +256,9 @@ public class SceneryTests
 	{
 		Transform camera = null;
 		Level(Vector3.zero, () => camera = Stage().transform);
-		camera.GetComponent<CameraFollow>().LerpY(1.86f, 1);
+		camera.GetComponent<CameraFollow>().LerpY(3, 1);
 		Engine.Run(2);
-		Assert.InRange(camera.position.y, 1.8f, 1.86f);
+		Assert.InRange(camera.position.y, 2.9f, 3);
 	}
 
 	[Fact]

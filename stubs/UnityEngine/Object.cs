@@ -368,6 +368,11 @@ namespace UnityEngine
         {
             Engine.invokes.Add(new Engine.Invocation { target = this, method = methodName, time = Time.time + time });
         }
+
+        public void CancelInvoke(string methodName)
+        {
+            Engine.invokes.RemoveAll(i => i.target == this && i.method == methodName);
+        }
     }
 
     public class Transform : Component
@@ -471,6 +476,14 @@ namespace UnityEngine
         {
             Vector2 size = rect.size;
             return Mathf.Abs(screenPoint.x - anchoredPosition.x) <= size.x / 2 && Mathf.Abs(screenPoint.y - anchoredPosition.y) <= size.y / 2;
+        }
+    }
+
+    /// <summary>Thrown where a destroyed object is used.</summary>
+    public class MissingReferenceException : Exception
+    {
+        public MissingReferenceException(string message) : base(message)
+        {
         }
     }
 }

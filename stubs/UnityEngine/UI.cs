@@ -180,10 +180,16 @@ namespace UnityEngine.UI
     {
         float barSize = 0.2f;
 
+        /// <summary>Setting it lays out the bar's handle, which a destroyed bar no longer has.</summary>
         public float size
         {
             get { return barSize; }
-            set { barSize = Mathf.Clamp01(value); }
+            set
+            {
+                if (destroyed)
+                    throw new MissingReferenceException("The Scrollbar has been destroyed but you are still trying to access it.");
+                barSize = Mathf.Clamp01(value);
+            }
         }
     }
 
