@@ -29,6 +29,12 @@ public class CameraShake : MonoBehaviour
         }
 	}
 
+    void OnDestroy()
+    {
+        // A shake stopped with this camera leaves no handle for the next camera to restore.
+        coShake = null;
+    }
+
     public void Shake(float duration, float amplitude, float decreaseFactor)
     {
         if (coShake != null)
