@@ -323,6 +323,7 @@ public class EnemyTests : System.IDisposable
 		Engine.Run(0.8f);
 		Assert.Equal(1.5f, web.transform.position.y, 3);
 		Engine.Run(1);
+		// She sets it off and steps back; a restart before its drop and hide come hangs it at its web's length.
 		Go(3);
 		Engine.Run(0.1f);
 		Go(0);

@@ -76,6 +76,7 @@ public class FlowTests
 		Game.Launch(3, 0.1f);
 		Assert.True(Canvas.mainMenuController.gameObject.activeSelf && Game.Printed("[sound] Main"));
 		Assert.False(Object.FindObjectOfType<UnityEngine.Video.VideoPlayer>());
+		// After a fade-out, W4's music fades in to its own volume.
 		Sound.StopMusic(true, 1);
 		Engine.Run(1.5f);
 		Game.Level("W4Level1", () => { });
