@@ -9,7 +9,7 @@ public static class AspectRatioGenerator
     /// </summary>
     public static Vector2 GetAspectRatio(int x, int y)
     {
-        float xOverY = (float)x / (float)y;
+        float xOverY = (float)x / y;
         int roundProtection = 0;
 
         // There is no iteration limit, so y must be nonzero, since a NaN ratio would never match.
@@ -50,7 +50,7 @@ public static class AspectRatioGenerator
 
     public static Vector2 GetAspectRatio(int x, int y, bool debug)
     {
-        float xOverY = (float)x / (float)y;
+        float xOverY = (float)x / y;
         int roundProtection = 0;
 
         while (true)

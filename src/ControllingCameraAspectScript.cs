@@ -13,7 +13,7 @@ public class ControllingCameraAspectScript : MonoBehaviour
             // only by GetAspectRatio's rounding.
             float targetAspect = aspect.x / aspect.y;
 
-            float windowAspect = (float)Screen.width / (float)Screen.height;
+            float windowAspect = (float)Screen.width / Screen.height;
 
             float scaleHeight = windowAspect / targetAspect;
 

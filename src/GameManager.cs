@@ -361,7 +361,7 @@ internal class GameManager : MonoBehaviour {
 		};
 
 		if (!gRaycaster)
-			gRaycaster = FindObjectOfType<GraphicRaycaster> () as GraphicRaycaster;
+			gRaycaster = FindObjectOfType<GraphicRaycaster> ();
 
 		if (gRaycaster) {
 			var res = new List<RaycastResult> ();
@@ -462,11 +462,7 @@ internal class GameManager : MonoBehaviour {
 
 	bool IsAndroid()
 	{
-		bool isAndroid = false;
-
-		isAndroid = true;
-
-		return isAndroid;
+		return true;
 	}
 
 	public void UnlockAchievement (string id)

@@ -47,9 +47,8 @@ public class LavaPiece : BaseCharacter
 
 			while (t < travelTimeUp)
 			{
-				Vector3 newPos = Vector3.zero;
 				float time = t / travelTimeUp;
-				newPos = Vector3.Lerp(posA, posB, upCurve.Evaluate(time));
+				Vector3 newPos = Vector3.Lerp(posA, posB, upCurve.Evaluate(time));
 				newPos.x = 0;
 				transform.localPosition = newPos;
 
@@ -80,7 +79,7 @@ public class LavaPiece : BaseCharacter
 
 				float time = t / travelTimeDown;
 				time = GeekyMath.Lerp.ModifiedLerpTime(time, GeekyMath.Lerp.LerpType.Smoothstep);
-				transform.localPosition = Vector3.Lerp(posB, posA, time); ;
+				transform.localPosition = Vector3.Lerp(posB, posA, time);
 				t += Time.deltaTime;
 				yield return null;
 			}
