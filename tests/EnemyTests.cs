@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static W1Level1;
 
-/// <summary>The enemies and hazards (jobs E1 to E14), each in a small level of the test's own.</summary>
+/// <summary>The enemies and hazards, each in a small level of the test's own.</summary>
 public class EnemyTests : System.IDisposable
 {
 	static MikaController mika;

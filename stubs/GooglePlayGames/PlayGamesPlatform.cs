@@ -1,6 +1,6 @@
 // Stand-in for the rest of the Play Games plugin: the platform that the game activates and that
-// becomes Social.Active. It is not the plugin's code; its client comes from the first commit's
-// PlayGamesClientFactory.
+// becomes Social.Active. It is not the plugin's code; its client comes from the game's
+// PlayGamesClientFactory (src/GooglePlayGames).
 using System;
 using GooglePlayGames.BasicApi;
 using UnityEngine;
